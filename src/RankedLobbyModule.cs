@@ -2,8 +2,6 @@
  * Registers the mod with Everest and keeps its single instance in Instance; Load and Unload do
  * nothing.
  */
-using FMOD.Studio;
-using Celeste.Mod.UI;
 
 
 namespace Celeste.Mod.RankedLobby;
