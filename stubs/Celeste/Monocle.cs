@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 
 namespace Monocle;
@@ -47,6 +48,19 @@ public static class Engine {
 
 public class Commands {
     public void Log(object obj) => Console.WriteLine(obj);
+
+    // Runs the static method whose [Command] has this name, in the loaded assemblies that build on this one.
+    public void ExecuteCommand(string name) {
+        string host = typeof(Commands).Assembly.GetName().Name;
+        MethodInfo method = AppDomain.CurrentDomain.GetAssemblies()
+            .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == host)).SelectMany(a => a.GetTypes())
+            .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .FirstOrDefault(m => m.GetCustomAttribute<CommandAttribute>()?.Name == name);
+        if (method == null)
+            Log($"Command '{name}' not found");
+        else
+            method.Invoke(null, null);
+    }
 }
 
 [AttributeUsage(AttributeTargets.Method)]
