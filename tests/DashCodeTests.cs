@@ -61,4 +61,16 @@ public class DashCodeTests {
         Assert.Equal(code, Place(new() { ["length"] = "3" }).Code);
         Assert.Single(Place(new() { ["length"] = "0" }, 2).Code);
     }
+
+    [Fact]
+    public void CommandPrintsTheCodesInTheRoom() {
+        Engine.Commands.ExecuteCommand("rankedlobby_dashcode");
+        Assert.Equal("no dash code in this room\n", _out.ToString());
+        Place(new() { ["code"] = "U,R,DL", ["flag"] = "door" });
+        Place(new() { ["code"] = "D" }, 2);
+        Dash(0, -1, 1, 0, -1, 1);
+        _out.GetStringBuilder().Clear();
+        Engine.Commands.ExecuteCommand("rankedlobby_dashcode");
+        Assert.Equal("door: U, R, DL (solved)\ndash_code_solved: D\n", _out.ToString());
+    }
 }
